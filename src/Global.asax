@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="dyscalculia_api_f4.WebApiApplication" Language="C#" %>

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text;
 using Xunit;
 
 namespace dyscalculia_api_f4.Tests
@@ -23,6 +24,19 @@ namespace dyscalculia_api_f4.Tests
                     throw new InvalidOperationException("the program did not start");
                 Thread.Sleep(1000);
             }
+        }
+
+        public string Get(string path)
+        {
+            var response = Http.GetAsync(path).Result;
+            Assert.Equal(200, (int)response.StatusCode);
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        public int Put(string path, string json)
+        {
+            var body = new StringContent(json, Encoding.UTF8, "application/json");
+            return (int)Http.PutAsync(path, body).Result.StatusCode;
         }
 
         bool Answers()

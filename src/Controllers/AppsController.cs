@@ -10,7 +10,7 @@ namespace dyscalculia_api_f4.Controllers
     public class AppsController : ApiController
     {
         //Conexão ao Servidor SQL
-        private string conString = "Data Source=db-server.example;Initial Catalog=Alunos_Discalculia;Persist Security Info=True;User ID=SA;Password=<password>";
+        private string conString = System.Configuration.ConfigurationManager.ConnectionStrings["Alunos_Discalculia"].ConnectionString;
         private SqlConnection conn;
 
         public AppsController()

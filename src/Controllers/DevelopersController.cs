@@ -12,7 +12,7 @@ namespace dyscalculia_api_f4.Controllers
 
         public DevelopersController()
         {
-            conString = "Data Source=sqlserver.example;Initial Catalog=Alunos_Discalculia;Persist Security Info=True;User ID=SA;Password=<password>";
+            conString = System.Configuration.ConfigurationManager.ConnectionStrings["Alunos_Discalculia"].ConnectionString;
             conn = new SqlConnection(conString);
         }
 

@@ -101,7 +101,7 @@ namespace dyscalculia_api_f4
             config.Routes.MapHttpRoute(
                 name: "PutClass",
                 routeTemplate: "api/classes/put",
-                defaults: new { controller = "Classes", action = "PutApp" }
+                defaults: new { controller = "Classes", action = "PutClass" }
             );
 
             config.Routes.MapHttpRoute(
@@ -262,7 +262,7 @@ namespace dyscalculia_api_f4
 
             config.Routes.MapHttpRoute(
                 name: "PutTeacher",
-                routeTemplate: "api/teachers",
+                routeTemplate: "api/teachers/put",
                 defaults: new { controller = "Teachers", action = "PutTeacher" }
             );
 

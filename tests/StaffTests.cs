@@ -23,6 +23,16 @@ namespace dyscalculia_api_f4.Tests
         }
 
         [Fact]
+        public void TeachersArePutAndRead()
+        {
+            Assert.Equal(200, program.Put("api/teachers/put", """{"teacherID":"teacher1"}"""));
+            program.Put("api/teachers/put", """{"teacherID":"teacher2"}""");
+            Assert.Contains("""{"teacherID":"teacher1"},{"teacherID":"teacher2"}""", program.Get("api/teachers"));
+            Assert.Contains("\"teacher1\",\"teacher2\"", program.Get("api/teachers/ids"));
+            Assert.Equal("""{"teacherID":"teacher2"}""", program.Get("api/teachers/teacher2"));
+        }
+
+        [Fact]
         public void DevelopersArePutAndRead()
         {
             program.Put("api/developers/put", """{"developerID":"developer1"}""");

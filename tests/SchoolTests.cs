@@ -1,0 +1,91 @@
+using Xunit;
+
+namespace dyscalculia_api_f4.Tests
+{
+    [Collection("program")]
+    public class SchoolTests
+    {
+        readonly RunningProgram program;
+
+        public SchoolTests(RunningProgram program)
+        {
+            this.program = program;
+            program.Put("api/teachers/put", """{"teacherID":"school_teacher"}""");
+            program.Put("api/experts/put", """{"expertID":"school_expert"}""");
+        }
+
+        string PutClass(string classID, string teacherID = "school_teacher", string expertID = "school_expert")
+        {
+            string json = $$"""{"classID":"{{classID}}","scholarship_level":3,"Teacher_teacherID":"{{teacherID}}","Expert_expertID":"{{expertID}}"}""";
+            program.Put("api/classes/put", json);
+            return json;
+        }
+
+        string PutStudent(string name, string classID)
+        {
+            string json = $$"""{"name":"{{name}}","number":"7","age":9,"gender":"F","Class_classID":"{{classID}}"}""";
+            program.Put("api/students/put", json);
+            return json;
+        }
+
+        [Fact]
+        public void ClassesArePutAndRead()
+        {
+            string first = PutClass("classes1"), second = PutClass("classes2");
+            Assert.Contains(first + "," + second, program.Get("api/classes"));
+            Assert.Contains("\"classes1\",\"classes2\"", program.Get("api/classes/ids"));
+            Assert.Equal(second, program.Get("api/classes/classes2"));
+        }
+
+        [Fact]
+        public void StudentsArePutAndRead()
+        {
+            PutClass("students");
+            string first = PutStudent("Ana", "students"), second = PutStudent("Rui", "students");
+            Assert.Contains(first + "," + second, program.Get("api/students"));
+            Assert.Contains("\"Ana,7\",\"Rui,7\"", program.Get("api/students/ids"));
+            Assert.Equal(second, program.Get("api/students/Rui"));
+        }
+
+        [Fact]
+        public void LevelScoresArePutAndRead()
+        {
+            PutClass("scores");
+            PutStudent("Eva", "scores");
+            program.Put("api/apps/put", """{"appID":"scores","name":"Scores"}""");
+            program.Put("api/app_levels/put", """{"level_number":1,"App_appID":"scores"}""");
+            program.Put("api/app_levels/put", """{"level_number":2,"App_appID":"scores"}""");
+            string level1 = """{"Student_name":"Eva","Student_number":"7","App_appID":"scores","App_Level_level_number":1,"score_date":"2026-12-01","level_score":80,"level_time":30}""";
+            string level2 = """{"Student_name":"Eva","Student_number":"7","App_appID":"scores","App_Level_level_number":2,"score_date":"2026-12-02","level_score":60,"level_time":45}""";
+            program.Put("api/score_levels/put", level1);
+            program.Put("api/score_levels/put", level2);
+            Assert.Contains(level1 + "," + level2, program.Get("api/score_levels"));
+            Assert.Equal("[" + level1 + "," + level2 + "]", program.Get("api/score_levels/Eva_7"));
+            Assert.Equal("[" + level1 + "," + level2 + "]", program.Get("api/score_levels/Eva_7/scores"));
+            Assert.Equal("[" + level2 + "]", program.Get("api/score_levels/Eva_7/scores/2"));
+        }
+
+        [Fact]
+        public void WhatItRestsOnMustExistAndStudentIdsHaveTwoParts()
+        {
+            PutClass("no_teacher", teacherID: "nobody");
+            PutClass("no_expert", expertID: "nobody");
+            Assert.DoesNotContain("no_", program.Get("api/classes/ids"));
+
+            PutStudent("Orphan", "no_such_class");
+            Assert.Equal("null", program.Get("api/students/Orphan"));
+
+            program.Put("api/apps/put", """{"appID":"ghost","name":"Ghost"}""");
+            program.Put("api/app_levels/put", """{"level_number":1,"App_appID":"ghost"}""");
+            program.Put("api/score_levels/put", """{"Student_name":"Ghost","Student_number":"1","App_appID":"ghost","App_Level_level_number":1,"score_date":"2026-12-01","level_score":1,"level_time":1}""");
+            Assert.Equal("[]", program.Get("api/score_levels/Ghost_1"));
+
+            PutClass("ids");
+            PutStudent("Ids", "ids");
+            program.Put("api/score_levels/put", """{"Student_name":"Ids","Student_number":"7","App_appID":"ghost","App_Level_level_number":1,"score_date":"2026-12-01","level_score":1,"level_time":1}""");
+            Assert.NotEqual("[]", program.Get("api/score_levels/Ids_7"));
+            foreach (string id in new[] { "Ids7", "Ids_7_", "_7", "Ids_" })
+                Assert.Equal("[]", program.Get("api/score_levels/" + id));
+        }
+    }
+}

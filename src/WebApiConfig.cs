@@ -196,7 +196,7 @@ namespace dyscalculia_api_f4
 
             config.Routes.MapHttpRoute(
                name: "PutScoreTask",
-               routeTemplate: "api/score_tasks",
+               routeTemplate: "api/score_tasks/put",
                defaults: new { controller = "Student_scores_App_Tasks", action = "PutScoreTask" }
             );
 

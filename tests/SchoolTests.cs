@@ -66,6 +66,33 @@ namespace dyscalculia_api_f4.Tests
         }
 
         [Fact]
+        public void TaskScoresArePutAndRead()
+        {
+            PutClass("tasks");
+            PutStudent("Ivo", "tasks");
+            program.Put("api/apps/put", """{"appID":"task_scores","name":"Task scores"}""");
+            program.Put("api/app_levels/put", """{"level_number":1,"App_appID":"task_scores"}""");
+            program.Put("api/app_levels/put", """{"level_number":2,"App_appID":"task_scores"}""");
+            program.Put("api/app_tasks/put", """{"task":1,"App_Level_level_number":1,"App_appID":"task_scores"}""");
+            program.Put("api/app_tasks/put", """{"task":2,"App_Level_level_number":1,"App_appID":"task_scores"}""");
+            program.Put("api/app_tasks/put", """{"task":1,"App_Level_level_number":2,"App_appID":"task_scores"}""");
+            string task1 = """{"Student_name":"Ivo","Student_number":"7","App_appID":"task_scores","App_Level_level_number":1,"App_Task_task":1,"score_date":"2026-12-01","task_score":80,"task_time":30}""";
+            string task2 = """{"Student_name":"Ivo","Student_number":"7","App_appID":"task_scores","App_Level_level_number":1,"App_Task_task":2,"score_date":"2026-12-01","task_score":50,"task_time":20}""";
+            string level2 = """{"Student_name":"Ivo","Student_number":"7","App_appID":"task_scores","App_Level_level_number":2,"App_Task_task":1,"score_date":"2026-12-02","task_score":70,"task_time":25}""";
+            Assert.Equal(200, program.Put("api/score_tasks/put", task1));
+            program.Put("api/score_tasks/put", task2);
+            program.Put("api/score_tasks/put", level2);
+            program.Put("api/score_tasks/put", task1.Replace("\"App_Task_task\":1", "\"App_Task_task\":3"));
+            string all = "[" + task1 + "," + task2 + "," + level2 + "]";
+            Assert.Contains(all.Trim('[', ']'), program.Get("api/score_tasks"));
+            Assert.Equal(all, program.Get("api/score_tasks/Ivo_7"));
+            Assert.Equal(all, program.Get("api/score_tasks/Ivo_7/task_scores"));
+            Assert.Equal("[" + task1 + "," + task2 + "]", program.Get("api/score_tasks/Ivo_7/task_scores/1"));
+            Assert.Equal("[" + task2 + "]", program.Get("api/score_tasks/Ivo_7/task_scores/1/2"));
+            Assert.Equal("[]", program.Get("api/score_tasks/Ivo_7_"));
+        }
+
+        [Fact]
         public void WhatItRestsOnMustExistAndStudentIdsHaveTwoParts()
         {
             PutClass("no_teacher", teacherID: "nobody");

@@ -57,3 +57,16 @@ CREATE TABLE Student_scores_App_Level (
     FOREIGN KEY (Student_name, Student_number) REFERENCES Student (name, number),
     FOREIGN KEY (App_Level_level_number, App_appID) REFERENCES App_Level (level_number, App_appID)
 );
+
+CREATE TABLE Student_scores_App_Task (
+    Student_name NVARCHAR(50) NOT NULL,
+    Student_number NVARCHAR(50) NOT NULL,
+    App_appID NVARCHAR(50) NOT NULL,
+    App_Level_level_number INT NOT NULL,
+    App_Task_task INT NOT NULL,
+    score_date NVARCHAR(50),
+    task_score INT,
+    task_time INT,
+    FOREIGN KEY (Student_name, Student_number) REFERENCES Student (name, number),
+    FOREIGN KEY (App_Task_task, App_Level_level_number, App_appID) REFERENCES App_Task (task, App_Level_level_number, App_appID)
+);

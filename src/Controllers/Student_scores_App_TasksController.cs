@@ -146,33 +146,6 @@ namespace dyscalculia_api_f4.Controllers
             return taskscores;
         }
 
-        public bool existeStudent(string name, string number)
-        {
-            List<string> ids = new List<string>();
-
-            // SQL query
-            string query = "SELECT name FROM Student WHERE name=@name AND number=@number";
-
-            conn.Open();
-            SqlCommand cmd = new SqlCommand(query, conn);
-            cmd.Parameters.AddWithValue("@name", name ?? "");
-            cmd.Parameters.AddWithValue("@number", number ?? "");
-            SqlDataReader res = cmd.ExecuteReader();
-            while (res.Read())
-            {
-                string c = "" + res["name"];
-                ids.Add(c);
-            }
-            conn.Close();
-
-            if (ids.Count == 1)
-            {
-                return true;
-            }
-
-            return false;
-        }
-
         public bool existeApp_Task(string appID, int level_number, int task)
         {
             List<string> ids = new List<string>();
@@ -204,7 +177,7 @@ namespace dyscalculia_api_f4.Controllers
         [HttpPut]
         public void PutScoreTask([FromBody] Models.Student_scores_App_Task score_task)
         {
-            if (existeStudent(score_task.Student_name, score_task.Student_number) && existeApp_Task(score_task.App_appID, score_task.App_Level_level_number, score_task.App_Task_task))
+            if (new Student_scores_App_LevelsController().existeStudent(score_task.Student_name, score_task.Student_number) && existeApp_Task(score_task.App_appID, score_task.App_Level_level_number, score_task.App_Task_task))
             {
                 string sql = "INSERT INTO Student_scores_App_Task (Student_name, Student_number, App_appID, App_Level_level_number, App_Task_task, score_date, task_score, task_time) VALUES(@Student_name, @Student_number, @App_appID, @App_Level_level_number, @App_Task_task, @score_date, @task_score, @task_time)";
 

@@ -87,6 +87,7 @@ namespace dyscalculia_api_f4.Tests
             Assert.Contains(all.Trim('[', ']'), program.Get("api/score_tasks"));
             Assert.Equal(all, program.Get("api/score_tasks/Ivo_7"));
             Assert.Equal(all, program.Get("api/score_tasks/Ivo_7/task_scores"));
+            Assert.Equal("[]", program.Get("api/score_tasks/Ivo_7/other_app"));
             Assert.Equal("[" + task1 + "," + task2 + "]", program.Get("api/score_tasks/Ivo_7/task_scores/1"));
             Assert.Equal("[" + task2 + "]", program.Get("api/score_tasks/Ivo_7/task_scores/1/2"));
             Assert.Equal("[]", program.Get("api/score_tasks/Ivo_7_"));

@@ -32,96 +32,62 @@ namespace dyscalculia_api_f4.Controllers
         [HttpGet]
         public List<Models.Student_scores_App_Task> GetAllTaskScoresStudent(string id_student)
         {
-            List<Models.Student_scores_App_Task> taskscores = new List<Models.Student_scores_App_Task>();
-            string name_student, number_student;
-            if (separarId(id_student, out name_student, out number_student))
-            {
-                // SQL query
-                string query = "SELECT * FROM Student_scores_App_Task WHERE Student_name=@Student_name AND Student_number=@Student_number";
-
-                conn.Open();
-                SqlCommand cmd = new SqlCommand(query, conn);
-                cmd.Parameters.AddWithValue("@Student_name", name_student);
-                cmd.Parameters.AddWithValue("@Student_number", number_student);
-                taskscores = lerScores(cmd);
-                conn.Close();
-            }
-            return taskscores;
+            return scoresStudent(id_student, null, null, null);
         }
 
         [HttpGet]
         public List<Models.Student_scores_App_Task> GetAppAllTaskScoresStudent(string id_student, string id_app)
         {
-            List<Models.Student_scores_App_Task> taskscores = new List<Models.Student_scores_App_Task>();
-            string name_student, number_student;
-            if (separarId(id_student, out name_student, out number_student))
-            {
-                // SQL query
-                string query = "SELECT * FROM Student_scores_App_Task WHERE Student_name=@Student_name AND Student_number=@Student_number AND App_appID=@App_appID";
-
-                conn.Open();
-                SqlCommand cmd = new SqlCommand(query, conn);
-                cmd.Parameters.AddWithValue("@Student_name", name_student);
-                cmd.Parameters.AddWithValue("@Student_number", number_student);
-                cmd.Parameters.AddWithValue("@App_appID", id_app ?? "");
-                taskscores = lerScores(cmd);
-                conn.Close();
-            }
-            return taskscores;
+            return scoresStudent(id_student, id_app, null, null);
         }
 
         [HttpGet]
         public List<Models.Student_scores_App_Task> GetLevelScoresStudent(string id_student, string id_app, string nro_nivel)
         {
-            List<Models.Student_scores_App_Task> taskscores = new List<Models.Student_scores_App_Task>();
-            string name_student, number_student;
-            if (separarId(id_student, out name_student, out number_student))
-            {
-                // SQL query
-                string query = "SELECT * FROM Student_scores_App_Task WHERE Student_name=@Student_name AND Student_number=@Student_number AND App_appID=@App_appID AND App_Level_level_number=@App_Level_level_number";
-
-                conn.Open();
-                SqlCommand cmd = new SqlCommand(query, conn);
-                cmd.Parameters.AddWithValue("@Student_name", name_student);
-                cmd.Parameters.AddWithValue("@Student_number", number_student);
-                cmd.Parameters.AddWithValue("@App_appID", id_app ?? "");
-                cmd.Parameters.AddWithValue("@App_Level_level_number", nro_nivel ?? "");
-                taskscores = lerScores(cmd);
-                conn.Close();
-            }
-            return taskscores;
+            return scoresStudent(id_student, id_app, nro_nivel, null);
         }
 
         [HttpGet]
         public List<Models.Student_scores_App_Task> GetTaskScoresStudent(string id_student, string id_app, string nro_nivel, string nro_tarefa)
         {
-            List<Models.Student_scores_App_Task> taskscores = new List<Models.Student_scores_App_Task>();
-            string name_student, number_student;
-            if (separarId(id_student, out name_student, out number_student))
-            {
-                // SQL query
-                string query = "SELECT * FROM Student_scores_App_Task WHERE Student_name=@Student_name AND Student_number=@Student_number AND App_appID=@App_appID AND App_Level_level_number=@App_Level_level_number AND App_Task_task=@App_Task_task";
-
-                conn.Open();
-                SqlCommand cmd = new SqlCommand(query, conn);
-                cmd.Parameters.AddWithValue("@Student_name", name_student);
-                cmd.Parameters.AddWithValue("@Student_number", number_student);
-                cmd.Parameters.AddWithValue("@App_appID", id_app ?? "");
-                cmd.Parameters.AddWithValue("@App_Level_level_number", nro_nivel ?? "");
-                cmd.Parameters.AddWithValue("@App_Task_task", nro_tarefa ?? "");
-                taskscores = lerScores(cmd);
-                conn.Close();
-            }
-            return taskscores;
+            return scoresStudent(id_student, id_app, nro_nivel, nro_tarefa);
         }
 
-        //Separar a id do aluno ("name_number") no nome e no número
-        private bool separarId(string id_student, out string name_student, out string number_student)
+        //Scores do aluno cuja id é "name_number", da app, do nível e da tarefa que não sejam null
+        private List<Models.Student_scores_App_Task> scoresStudent(string id_student, string id_app, string nro_nivel, string nro_tarefa)
         {
             string[] partes = id_student.Split('_');
-            name_student = partes[0];
-            number_student = partes.Length == 2 ? partes[1] : "";
-            return partes.Length == 2 && name_student != "" && number_student != "";
+            if (partes.Length != 2 || partes[0] == "" || partes[1] == "")
+            {
+                return new List<Models.Student_scores_App_Task>();
+            }
+
+            // SQL query
+            string query = "SELECT * FROM Student_scores_App_Task WHERE Student_name=@Student_name AND Student_number=@Student_number";
+
+            SqlCommand cmd = new SqlCommand(query, conn);
+            cmd.Parameters.AddWithValue("@Student_name", partes[0]);
+            cmd.Parameters.AddWithValue("@Student_number", partes[1]);
+            if (id_app != null)
+            {
+                cmd.CommandText += " AND App_appID=@App_appID";
+                cmd.Parameters.AddWithValue("@App_appID", id_app);
+            }
+            if (nro_nivel != null)
+            {
+                cmd.CommandText += " AND App_Level_level_number=@App_Level_level_number";
+                cmd.Parameters.AddWithValue("@App_Level_level_number", nro_nivel);
+            }
+            if (nro_tarefa != null)
+            {
+                cmd.CommandText += " AND App_Task_task=@App_Task_task";
+                cmd.Parameters.AddWithValue("@App_Task_task", nro_tarefa);
+            }
+
+            conn.Open();
+            List<Models.Student_scores_App_Task> taskscores = lerScores(cmd);
+            conn.Close();
+            return taskscores;
         }
 
         private List<Models.Student_scores_App_Task> lerScores(SqlCommand cmd)

@@ -5,19 +5,17 @@ namespace dyscalculia_api_f4.Tests
     [Collection("program")]
     public class HomeTests
     {
-        readonly HttpClient http;
+        readonly RunningProgram program;
 
         public HomeTests(RunningProgram program)
         {
-            http = program.Http;
+            this.program = program;
         }
 
         [Fact]
-        public async Task HomePageAnswers()
+        public void HomePageAnswers()
         {
-            var response = await http.GetAsync("");
-            Assert.Equal(200, (int)response.StatusCode);
-            Assert.Contains("<h1>Dyscalculia API</h1>", await response.Content.ReadAsStringAsync());
+            Assert.Contains("<h1>Dyscalculia API</h1>", program.Get(""));
         }
     }
 }

@@ -48,6 +48,21 @@ namespace dyscalculia_api_f4.Tests
         }
 
         [Fact]
+        public void AFailedPutLeavesNoDatabaseConnectionOpen()
+        {
+            PutClass("failed");
+            string student = PutStudent("Twice", "failed");
+            int before = DatabaseConnections();
+            for (int i = 0; i < 10; i++)
+                Assert.Equal(500, program.Put("api/students/put", student));
+            Assert.InRange(DatabaseConnections(), 0, before + 1);
+        }
+
+        // Connections that the SQL Server stand-in has accepted on 127.0.0.1:1433 and that are still open
+        static int DatabaseConnections() =>
+            File.ReadLines("/proc/net/tcp").Count(line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries) is var f && f[1].EndsWith(":0599") && f[3] == "01");
+
+        [Fact]
         public void LevelScoresArePutAndRead()
         {
             PutClass("scores");

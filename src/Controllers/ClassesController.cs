@@ -16,6 +16,16 @@ namespace dyscalculia_api_f4.Controllers
             conn = new SqlConnection(conString);
         }
 
+        //Fecha a ligação no fim do pedido, também quando um comando falhou
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                conn.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         [HttpGet]
         public List<Models.Class> GetAllClasses()
         {

@@ -166,6 +166,10 @@ namespace dyscalculia_api_f4.Controllers
 
                 conn.Close();
             }
+            else
+            {
+                throw new HttpResponseException(new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.BadRequest));
+            }
         }
     }
 }

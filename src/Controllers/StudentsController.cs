@@ -148,6 +148,10 @@ namespace dyscalculia_api_f4.Controllers
                 cmd.ExecuteNonQuery();
                 conn.Close();
             }
+            else
+            {
+                throw new HttpResponseException(new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.BadRequest));
+            }
         }
     }
 }
